@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 namespace TelneRex.Tests
@@ -23,6 +25,36 @@ namespace TelneRex.Tests
 
             Assert.Equal("", read.ReadConfigXml("displayId"));
             Assert.False(read.CheckConfigXml());
+        }
+
+        [Fact]
+        public void RegisterStoresTheKeyFromTheServerAndTheSameMacIsRefusedAfter()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            DisplayServer.Server server = new DisplayServer.Server(url + "/");
+            server.Start();
+            try
+            {
+                XmlHandlerWrite write = new XmlHandlerWrite();
+                XmlHandlerRead read = new XmlHandlerRead();
+                GetDisplayId getDisplayId = new GetDisplayId();
+
+                write.WriteConfigXmlUrlNetworkcard(url, Card);
+                string displayId = getDisplayId.GetDisplayIdServer();
+                write.WriteConfigXmlSaveFull(url, Card, displayId);
+
+                Assert.True(Guid.TryParse(displayId, out _));
+                Assert.Equal(displayId, read.ReadConfigXml("displayId"));
+                Assert.True(read.CheckConfigXml());
+                Assert.Equal("", getDisplayId.GetDisplayIdServer());
+            }
+            finally
+            {
+                server.Stop();
+            }
         }
     }
 }
