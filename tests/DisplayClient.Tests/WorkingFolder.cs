@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using Xunit;
 
@@ -19,6 +21,7 @@ namespace TelneRex.Tests
         public const string Card = "192.0.2.7 | eth0 | 0A1B2C3D4E5F";
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "DisplayClientTests-" + Guid.NewGuid());
         private readonly string previousFolder = Environment.CurrentDirectory;
+        private readonly List<KeyValuePair<RegistryKey, string>> madeKeys = new List<KeyValuePair<RegistryKey, string>>();
 
         [DllImport("libc")]
         private static extern int symlink(string target, string link);
@@ -55,8 +58,28 @@ namespace TelneRex.Tests
             return path;
         }
 
+        /// <summary>Makes a key in Mono's registry; the keys it makes are deleted after the test.</summary>
+        protected RegistryKey MakeKey(RegistryKey root, string path)
+        {
+            string[] parts = path.Split('\\');
+            for (int i = 1; i <= parts.Length; i++)
+            {
+                string part = string.Join("\\", parts, 0, i);
+                if (root.OpenSubKey(part) == null)
+                {
+                    madeKeys.Add(new KeyValuePair<RegistryKey, string>(root, part));
+                    break;
+                }
+            }
+            return root.CreateSubKey(path);
+        }
+
         public void Dispose()
         {
+            foreach (KeyValuePair<RegistryKey, string> made in madeKeys)
+            {
+                made.Key.DeleteSubKeyTree(made.Value, false);
+            }
             Environment.CurrentDirectory = previousFolder;
             Directory.Delete(Folder, true);
         }
