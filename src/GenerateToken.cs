@@ -64,6 +64,7 @@ namespace TelneRex
         public string GenRegisterToken()
         {
             ErrorHandler massageBox = new ErrorHandler();
+            XmlHandlerRead xmlRead = new XmlHandlerRead();
             string currentDayString = DateTime.Now.ToString("ddMMyyyy");
             int genByDate = 0;
             string hashToken;
@@ -85,7 +86,7 @@ namespace TelneRex
             using (MD5 md5Hash = MD5.Create())
             {
                 // Byte-Array der Eingabe erstellen
-                byte[] input = Encoding.ASCII.GetBytes(genByDate.ToString() + "REGISTER_TOKEN_SALT");
+                byte[] input = Encoding.ASCII.GetBytes(genByDate.ToString() + xmlRead.ReadMpssettingsXml("SRegisterTokenSalt"));
 
                 // Hash generieren
                 byte[] hash = md5Hash.ComputeHash(input);

@@ -1,6 +1,6 @@
 // Stand-in for the display server, which can't be had here: it registers displays and serves a
 // plain page in place of the page that the server shows on a display. Displays are kept in memory.
-// Start: mono DisplayServer.exe http://127.0.0.1:8080/
+// Start: mono DisplayServer.exe http://127.0.0.1:8080/ <register token salt>
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -15,15 +15,18 @@ namespace DisplayServer
         private readonly HttpListener listener = new HttpListener();
         // Registered displays by MAC: host name, ip and display key.
         private readonly Dictionary<string, string[]> displays = new Dictionary<string, string[]>();
+        // The server's secret, the same as the clients' SRegisterTokenSalt.
+        private readonly string salt;
 
-        public Server(string prefix)
+        public Server(string prefix, string salt)
         {
             listener.Prefixes.Add(prefix);
+            this.salt = salt;
         }
 
         public static void Main(string[] args)
         {
-            new Server(args[0]).Start();
+            new Server(args[0], args[1]).Start();
             Console.WriteLine("Display server stand-in listening on " + args[0]);
             Thread.Sleep(Timeout.Infinite);
         }
@@ -100,7 +103,7 @@ namespace DisplayServer
         /// The day's register token: the digits of the date (ddMMyyyy) weighted 43 and 71 in turn
         /// and summed, followed by the salt, as MD5 in lower-case hex.
         /// </summary>
-        private static string RegisterToken(DateTime day)
+        private string RegisterToken(DateTime day)
         {
             string digits = day.ToString("ddMMyyyy");
             int sum = 0;
@@ -111,7 +114,7 @@ namespace DisplayServer
 
             using (MD5 md5 = MD5.Create())
             {
-                byte[] hash = md5.ComputeHash(Encoding.ASCII.GetBytes(sum + "REGISTER_TOKEN_SALT"));
+                byte[] hash = md5.ComputeHash(Encoding.ASCII.GetBytes(sum + salt));
                 return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
             }
         }

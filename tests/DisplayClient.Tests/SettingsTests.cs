@@ -34,7 +34,7 @@ namespace TelneRex.Tests
             probe.Start();
             string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            DisplayServer.Server server = new DisplayServer.Server(url + "/");
+            DisplayServer.Server server = new DisplayServer.Server(url + "/", "salt of this server");
             server.Start();
             try
             {
@@ -42,6 +42,7 @@ namespace TelneRex.Tests
                 XmlHandlerRead read = new XmlHandlerRead();
                 GetDisplayId getDisplayId = new GetDisplayId();
 
+                write.WriteMpssettingsXml("SRegisterTokenSalt", "salt of this server");
                 write.WriteConfigXmlUrlNetworkcard(url, Card);
                 string displayId = getDisplayId.GetDisplayIdServer();
                 write.WriteConfigXmlSaveFull(url, Card, displayId);
