@@ -76,9 +76,9 @@ namespace TelneRex
                 browserName = System.IO.Path.GetFileNameWithoutExtension(browserPath).ToLower();
             }
 
-            try
+            foreach (Process process in processlist)
             {
-                foreach (Process process in processlist)
+                try
                 {
                     if (!String.IsNullOrEmpty(process.MainWindowTitle))
                     {
@@ -88,10 +88,10 @@ namespace TelneRex
                         }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                catch (Exception ex)
+                {
+                    massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                }
             }
         }
 
@@ -108,6 +108,7 @@ namespace TelneRex
                 regKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.htm\\UserChoice", false);
 
                 name = regKey.GetValue("ProgId").ToString();
+                regKey.Close();
 
                 regKey = Registry.ClassesRoot.OpenSubKey(name + "\\shell\\open\\command", false);
 

@@ -24,6 +24,9 @@ namespace TelneRex
             worker = new BackgroundWorker();
             worker.DoWork += RestartDoWork;
 
+            if (interval <= 0)
+                return;
+
             System.Timers.Timer timer = new System.Timers.Timer(interval);
             timer.Elapsed += new System.Timers.ElapsedEventHandler(timer_Elapsed);
             timer.Start();

@@ -26,6 +26,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Typ:\n" + ex.GetType().FullName + "\n\n" + "Nachricht:\n" + ex.Message + "\n\n" + "StackTrace:\n" + ex.StackTrace, EventLogEntryType.Error);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
 
         // Fehlermeldung der Eventlogdatei (Debug) mit Zusatzinfo
@@ -43,6 +44,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Information:\n" + info + "\n\n" + "Typ:\n" + ex.GetType().FullName + "\n\n" + "Nachricht:\n" + ex.Message + "\n\n" + "StackTrace:\n" + ex.StackTrace, EventLogEntryType.Error);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
 
         // Fehlermeldung der Eventlogdatei (Release)
@@ -59,6 +61,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Typ:\n" + ex.GetType().FullName + "\n\n" + "Nachricht:\n" + ex.Message, EventLogEntryType.Error);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
 
         // Fehlermeldung der Eventlogdatei (Release) mit Zusatzinfo
@@ -75,6 +78,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Information:\n" + info + "\n\n" + "Typ:\n" + ex.GetType().FullName + "\n\n" + "Nachricht:\n" + ex.Message, EventLogEntryType.Error);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
 
         // Warnung an den Benutzer
@@ -92,6 +96,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Nachricht:\n" + warning, EventLogEntryType.Warning);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
         // Information an den Benutzer
         public void InfoInEventLog(string category, string info)
@@ -108,6 +113,7 @@ namespace TelneRex
                 eventLog.WriteEntry("Kategorie:\n" + category + "\n\n\n" + "Nachricht:\n" + info, EventLogEntryType.Information);
             }
             catch { }
+            finally { eventLog.Dispose(); }
         }
 
         public bool IsGuid(string displayId)

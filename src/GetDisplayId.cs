@@ -22,6 +22,7 @@ namespace TelneRex
             string token = generateToken.GenRegisterToken();
             String urlRead = url + "/api/DisplayState/registerDisplayShowRoom?id=" + hostname + "&mac=" + mac + "&ip=" + ip + "&token=" + token;
             String htmlReadString = "";
+            HttpWebResponse myResp = null;
 
             try
             {
@@ -29,7 +30,7 @@ namespace TelneRex
                 var myReq = (HttpWebRequest)HttpWebRequest.Create(urlRead);
 
                 // Empfangene Antwort an den Anwender zurückgeben.
-                var myResp = (HttpWebResponse)myReq.GetResponse();
+                myResp = (HttpWebResponse)myReq.GetResponse();
 
                 // Empfangene Antwort in einen Textstring speichern.
                 Stream responseStream = myResp.GetResponseStream();
@@ -65,6 +66,11 @@ namespace TelneRex
                 massageBox.ErrorInEventLogRelease("GetDisplayId", ex);
 
                 return "";
+            }
+            finally
+            {
+                if (myResp != null)
+                    myResp.Close();
             }
         }
     }
