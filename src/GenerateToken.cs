@@ -15,7 +15,6 @@ namespace TelneRex
         public string GenDisplayToken()
         {
             NetworkInformation netInfo = new NetworkInformation();
-            ErrorHandler massageBox = new ErrorHandler();
             string currentDayString = DateTime.Now.ToString("ddMMyyyy");
             string mac = netInfo.GetMac();
             int genByDate = 0;
@@ -24,8 +23,6 @@ namespace TelneRex
 
             for (int i = 0; i < currentDayString.Length; i++)
             {
-                currentDayString.Substring(i, 1);
-
                 if ((i & 1) == 1)
                 {
                     genByDate += int.Parse(currentDayString.Substring(i, 1)) * 71;
@@ -63,7 +60,6 @@ namespace TelneRex
 
         public string GenRegisterToken()
         {
-            ErrorHandler massageBox = new ErrorHandler();
             XmlHandlerRead xmlRead = new XmlHandlerRead();
             string currentDayString = DateTime.Now.ToString("ddMMyyyy");
             int genByDate = 0;
@@ -71,8 +67,6 @@ namespace TelneRex
 
             for (int i = 0; i < currentDayString.Length; i++)
             {
-                currentDayString.Substring(i, 1);
-
                 if ((i & 1) == 1)
                 {
                     genByDate += int.Parse(currentDayString.Substring(i, 1)) * 71;

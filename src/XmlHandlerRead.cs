@@ -30,7 +30,7 @@ namespace TelneRex
                         {
                             // Names are compared case-sensitively, so "displayid" will not match
                             // "displayId".
-                            if (reader.Name.ToString() == key)
+                            if (reader.Name == key)
                             {
                                 readValue = reader.ReadString();
                                 break;
@@ -57,12 +57,11 @@ namespace TelneRex
         /// </summary>
         public bool CheckConfigXml()
         {
-            XmlHandlerRead xmlRead = new XmlHandlerRead();
             ErrorHandler error = new ErrorHandler();
 
-            string url_exist = xmlRead.ReadConfigXml("url");
-            string networkcard_exist = xmlRead.ReadConfigXml("networkcard");
-            string displayID_exist = xmlRead.ReadConfigXml("displayId");
+            string url_exist = ReadConfigXml("url");
+            string networkcard_exist = ReadConfigXml("networkcard");
+            string displayID_exist = ReadConfigXml("displayId");
 
             try
             {
@@ -104,7 +103,6 @@ namespace TelneRex
         {
             NetworkInformation networkInfo = new NetworkInformation();
             GenerateToken generateToken = new GenerateToken();
-            ErrorHandler error = new ErrorHandler();
 
             string url = ReadConfigXml("url");
             string macAdress = networkInfo.GetMac();
@@ -126,7 +124,6 @@ namespace TelneRex
         {
             ErrorHandler error = new ErrorHandler();
             ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-            File.Exists("Config\\mpssettings.xml");
             map.ExeConfigFilename = "Config\\mpssettings.xml";
             string readValue = "";
             try

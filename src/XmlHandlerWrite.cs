@@ -127,7 +127,6 @@ namespace TelneRex
         public void WriteConfigXml(string key, string value)
         {
             ErrorHandler error = new ErrorHandler();
-            XmlHandlerRead xmlRead = new XmlHandlerRead();
                 try
                 {
                     XmlDocument xmld = new XmlDocument();
@@ -158,13 +157,13 @@ namespace TelneRex
             {
                 doc.Load(filepath);
                 var nodes = doc.SelectNodes("/configuration/appSettings/add");
-                foreach (var node in nodes)
+                foreach (XmlNode node in nodes)
                 {
                     // An add element without a key attribute throws here, and the rest of the
                     // entries are left unchanged.
-                    if ((node as XmlNode).Attributes["key"].Value == key)
+                    if (node.Attributes["key"].Value == key)
                     {
-                        (node as XmlNode).Attributes["value"].Value = value;
+                        node.Attributes["value"].Value = value;
                     }
                 }
                 doc.Save(filepath);
