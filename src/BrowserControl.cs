@@ -16,7 +16,7 @@ namespace TelneRex
         {
             Process browser = new Process();
             XmlHandlerRead xmlRead = new XmlHandlerRead();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string browserPath = xmlRead.ReadMpssettingsXml("SDesiredBrowser");
             string url = xmlRead.FullUrlBuilder();
 
@@ -33,13 +33,13 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                error.ErrorInEventLogRelease("BrowserControl", ex);
             }
         }
         public void StartBrowserOnlyWithConfig()
         {
             XmlHandlerRead xmlRead = new XmlHandlerRead();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string url = xmlRead.ReadConfigXml("url");
             string networkcard = xmlRead.ReadConfigXml("networkcard");
             string displayId = xmlRead.ReadConfigXml("displayId");
@@ -53,14 +53,14 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                error.ErrorInEventLogRelease("BrowserControl", ex);
             }
         }
 
         // Schließe Browser
         public void CloseBrowser()
         {
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             XmlHandlerRead xmlRead = new XmlHandlerRead();
             Process[] processlist = Process.GetProcesses();
             string browserPath = xmlRead.ReadMpssettingsXml("SDesiredBrowser");
@@ -90,7 +90,7 @@ namespace TelneRex
                 }
                 catch (Exception ex)
                 {
-                    massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                    error.ErrorInEventLogRelease("BrowserControl", ex);
                 }
             }
         }
@@ -98,7 +98,7 @@ namespace TelneRex
         // Erhalte Systemstandardbrowser
         internal string GetSystemDefaultBrowser()
         {
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string name = string.Empty;
             RegistryKey regKey = null;
 
@@ -121,7 +121,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("BrowserControl", ex);
+                error.ErrorInEventLogRelease("BrowserControl", ex);
                 name = "";
             }
             finally
@@ -194,7 +194,7 @@ namespace TelneRex
         public string GetBrowserPath(string browser)
         {
             XmlHandlerRead readXml = new XmlHandlerRead();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string emptyString = "";
             string err = "Der gewünschte Browser ist nicht installiert oder konnte nicht gefunden werden.";
             string topic = "Fehler";
@@ -214,7 +214,7 @@ namespace TelneRex
                 }
                 else
                 {
-                    massageBox.CustomErrorMessage(err, topic);
+                    error.CustomErrorMessage(err, topic);
                     return emptyString;
                 }
             }
@@ -230,7 +230,7 @@ namespace TelneRex
                 }
                 else
                 {
-                    massageBox.CustomErrorMessage(err, topic);
+                    error.CustomErrorMessage(err, topic);
                     return emptyString;
                 }
             }
@@ -246,13 +246,13 @@ namespace TelneRex
                 }
                 else
                 {
-                    massageBox.CustomErrorMessage(err, topic);
+                    error.CustomErrorMessage(err, topic);
                     return emptyString;
                 }
             }
             else
             {
-                massageBox.WarningInEventLog("BrowserControl", "Es wurde kein Browser mit dem Namen \"" + browser + "\" gefunden.");
+                error.WarningInEventLog("BrowserControl", "Es wurde kein Browser mit dem Namen \"" + browser + "\" gefunden.");
                 return emptyString;
             }
         }

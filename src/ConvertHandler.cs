@@ -7,7 +7,7 @@ namespace TelneRex
     {
         public int StringIntoInt(string sValue)
         {
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             int iValue = 0;
 
             try
@@ -16,7 +16,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("ConvertHandler", ex);
+                error.ErrorInEventLogRelease("ConvertHandler", ex);
             }
 
             return iValue;

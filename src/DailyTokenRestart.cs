@@ -45,7 +45,7 @@ namespace TelneRex
             XmlHandlerRead xmlRead = new XmlHandlerRead();
             BrowserControl bc = new BrowserControl();
             ConvertHandler convert = new ConvertHandler();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             int startHours = convert.StringIntoInt(xmlRead.ReadMpssettingsXml("STimeStartHours"));
             int startMinutes = convert.StringIntoInt(xmlRead.ReadMpssettingsXml("STimeStartMinutes"));
             int startSeconds = convert.StringIntoInt(xmlRead.ReadMpssettingsXml("STimeStartSeconds"));
@@ -64,7 +64,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("DailyTokenRestart", ex);
+                error.ErrorInEventLogRelease("DailyTokenRestart", ex);
             }
         }
     }

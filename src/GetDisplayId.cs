@@ -14,7 +14,7 @@ namespace TelneRex
             XmlHandlerRead xmlRead = new XmlHandlerRead();
             NetworkInformation netInfo = new NetworkInformation();
             GenerateToken generateToken = new GenerateToken();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string url = xmlRead.ReadConfigXml("url");
             string hostname = Dns.GetHostName();
             string mac = netInfo.MacWithColons();
@@ -63,7 +63,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("GetDisplayId", ex);
+                error.ErrorInEventLogRelease("GetDisplayId", ex);
 
                 return "";
             }

@@ -35,7 +35,7 @@ namespace TelneRex
         public string GetMac()
         {
             XmlHandlerRead readXml = new XmlHandlerRead();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string macAdress = "";
             string netwerkCardFromXml = readXml.ReadConfigXml("networkcard");
 
@@ -47,7 +47,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("NetworkInformation", ex);
+                error.ErrorInEventLogRelease("NetworkInformation", ex);
             }
 
             return macAdress;
@@ -56,7 +56,7 @@ namespace TelneRex
         // Mac mit Doppelpunkte ermitteln
         public string MacWithColons()
         {
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string macAdress = GetMac();
             string macAdressWithColons = "";
 
@@ -71,7 +71,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("NetworkInformation", ex);
+                error.ErrorInEventLogRelease("NetworkInformation", ex);
             }
 
             return macAdressWithColons;
@@ -81,7 +81,7 @@ namespace TelneRex
         public string GetIp()
         {
             XmlHandlerRead readXml = new XmlHandlerRead();
-            ErrorHandler massageBox = new ErrorHandler();
+            ErrorHandler error = new ErrorHandler();
             string ipAdress = "";
             string netwerkCardFromXml = readXml.ReadConfigXml("networkcard");
 
@@ -92,7 +92,7 @@ namespace TelneRex
             }
             catch (Exception ex)
             {
-                massageBox.ErrorInEventLogRelease("NetworkInformation", ex);
+                error.ErrorInEventLogRelease("NetworkInformation", ex);
             }
 
             return ipAdress;
