@@ -76,7 +76,7 @@ namespace TelneRex
         {
             XmlHandlerRead readXml = new XmlHandlerRead();
 
-            base.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+            Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
                 if (readXml.CheckConfigXml() == true)
                 {

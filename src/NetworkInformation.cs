@@ -62,7 +62,7 @@ namespace TelneRex
 
             try
             {
-                for (int i = 0; i < macAdress.Length; i++, i++)
+                for (int i = 0; i < macAdress.Length; i += 2)
                 {
                     macAdressWithColons = macAdressWithColons + macAdress.Substring(i, 2) + ":";
                 }

@@ -47,7 +47,7 @@ namespace TelneRex.GUI
             ErrorHandler error = new ErrorHandler();
 
             string errMsg = "Der Standardbrowser konnte nicht gefunden werden.";
-            string title1 = "Fehler!";
+            string title = "Fehler!";
 
             // The default browser path is looked up twice, once for the existence check and once
             // for the value that gets written.
@@ -60,7 +60,7 @@ namespace TelneRex.GUI
             }
             else
             {
-                error.CustomErrorMessage(errMsg, title1);
+                error.CustomErrorMessage(errMsg, title);
             }
 
             // Refreshes the radio buttons from storage so they show what was actually saved.

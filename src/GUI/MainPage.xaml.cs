@@ -16,9 +16,9 @@ namespace TelneRex.GUI
 
             NetworkInformation networkInfo = new NetworkInformation();
             var networkcards = networkInfo.GetNetworkcard();
-            foreach (var index in networkcards)
+            foreach (var networkcard in networkcards)
             {
-                Interfaces.Items.Add(index);
+                Interfaces.Items.Add(networkcard);
             }
 
             UiPreset();
