@@ -57,7 +57,7 @@ namespace TelneRex
             APPBARDATA msgData = new APPBARDATA();
             msgData.cbSize = (uint)Marshal.SizeOf(msgData);
 
-            msgData.hWnd = FindWindow("System_TrayWnd", null);
+            msgData.hWnd = FindWindow("Shell_TrayWnd", null);
             msgData.lParam = (int)option;
             SHAppBarMessage((UInt32)AppBarMessages.SetState, ref msgData);
         }
@@ -69,7 +69,7 @@ namespace TelneRex
             APPBARDATA msgData = new APPBARDATA();
             msgData.cbSize = (uint)Marshal.SizeOf(msgData);
 
-            msgData.hWnd = FindWindow("System_TrayWnd", null);
+            msgData.hWnd = FindWindow("Shell_TrayWnd", null);
             return (AppBarStates)SHAppBarMessage((UInt32)AppBarMessages.GetState, ref msgData);
         }
     }
