@@ -55,8 +55,7 @@ namespace TelneRex
                 }
                 Console.WriteLine("");
 
-                // Empfängerstream und Leser schließen.
-                myResp.Close();
+                // Leser schließen; die Antwort wird im finally geschlossen.
                 readStream.Close();
 
                 return htmlReadString.Substring(14, 36);
